@@ -1,0 +1,10 @@
+namespace AltMetro
+{
+	/// <summary>
+	/// A page that refreshes itself from the values in ModMain.
+	/// </summary>
+	interface IUpdateable
+	{
+		void Update();
+	}
+}
