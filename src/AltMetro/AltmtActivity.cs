@@ -845,8 +845,8 @@ namespace AltMetro
 
                 txtIniz.Text = ModUtil.DegreeConvert(ModMain.Points_chart[ModMain.inizChart].Latitude, "0.00000").Replace(",", ".") + "|" + ModUtil.DegreeConvert(ModMain.Points_chart[ModMain.inizChart].Longitude, "0.00000").Replace(",", ".");
                 txtFine.Text = ModUtil.DegreeConvert(ModMain.Points_chart[ModMain.fineChart].Latitude, "0.00000").Replace(",", ".") + "|" + ModUtil.DegreeConvert(ModMain.Points_chart[ModMain.fineChart].Longitude, "0.00000").Replace(",", ".");
-                altIniz.Text = this.Resources.GetString(Resource.String.lblEle) + ": " + ModMain.Points_chart[ModMain.inizChart].Altitude.ToString("0.0").Replace(",", ".") + ModMain.MinitUnit.Substring(0, 1);
-                altFine.Text = this.Resources.GetString(Resource.String.lblEle) + ": " + ModMain.Points_chart[ModMain.fineChart].Altitude.ToString("0.0").Replace(",", ".") + ModMain.MinitUnit.Substring(0, 1);
+                altIniz.Text = this.Resources.GetString(Resource.String.lblEle) + ": " + ModUtil.UnitUnConvert(ModMain.Points_chart[ModMain.inizChart].Altitude).ToString("0.0").Replace(",", ".") + ModMain.MinitUnit.Substring(0, 1);
+                altFine.Text = this.Resources.GetString(Resource.String.lblEle) + ": " + ModUtil.UnitUnConvert(ModMain.Points_chart[ModMain.fineChart].Altitude).ToString("0.0").Replace(",", ".") + ModMain.MinitUnit.Substring(0, 1);
 
                 SetChartAttributes();
 
@@ -995,7 +995,7 @@ namespace AltMetro
                 if (distanzaTotONG >= 10000d) klm = true;
                 distanzaTotUNM = distanzaTotRLE;
 
-                if (ModMain.MinitUnit == this.Resources.GetString(Resource.String.UnitYardG).Substring(0, 1) || ModMain.MinitUnit == this.Resources.GetString(Resource.String.UnitMileG).Substring(0, 1))
+                if (ModMain.MinitUnit == this.Resources.GetString(Resource.String.UnitYardG).Substring(0, 1) || ModMain.MinitUnit == this.Resources.GetString(Resource.String.UnitFeetG).Substring(0, 1))
                 {
                     if (klm == true)
                     {
