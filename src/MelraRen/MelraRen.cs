@@ -83,7 +83,7 @@ namespace MelraRen
 								}
 
 								// A failed delete is recorded but does not stop the save, because
-								// File.CreateText below overwrites an existing file.
+								// the writer below overwrites an existing file.
 								try {
 										if (System.IO.File.Exists(filepath)) {
 												System.IO.File.Delete(filepath);
@@ -97,7 +97,7 @@ namespace MelraRen
 								serializer.Serialize(writer, objectToSave);
 								string textstream = writer.ToString();
 
-								using (StreamWriter sw = System.IO.File.CreateText(filepath)) {
+								using (StreamWriter sw = new StreamWriter(filepath, false, Encoding.Unicode)) {
 										await sw.WriteAsync(textstream);
 										sw.Close();
 								}
