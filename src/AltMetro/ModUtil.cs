@@ -728,16 +728,15 @@ namespace AltMetro
                     pdSecondi = (Math.Abs(((am - minuti) * 60)));
 
                     // Seconds that would round to 60.0 are carried into minutes, and 60 minutes
-                    // are carried into degrees. For example, 12.99999° gives 13° 0' 00.0". When
-                    // the degrees are 0, the carry goes negative even for a positive input.
-                    if (pdSecondi > 59.999)
+                    // are carried into degrees. For example, 12.99999° gives 13° 0' 00.0".
+                    if (pdSecondi >= 59.95)
                     {
                         minuti = minuti + 1;
                         pdSecondi = 0;
                     }
                     if (minuti == 60)
                     {
-                        if (gradi > 0)
+                        if (mdDegree > 0)
                         {
                             gradi = gradi + 1;
                         }
