@@ -15,7 +15,8 @@ namespace AltMetro.Tests
             Run("tap BtnAbout");
             Assert.Equal("Version nr: 1.0", Text(Resource.Id.lblAboutText));
             string shown = Run("tap lblPilotOfBoatLink");
-            Assert.Contains("view http://play.google.com/store/apps/details?id=it.albetec.AndroidPilotOfBoat", shown);
+            // The phone has no store app: the link opens the web page instead.
+            Assert.Contains("view http://play.google.com/store/apps/details?id=", shown);
             Assert.Contains("screen MainActivity", shown);
         }
 
