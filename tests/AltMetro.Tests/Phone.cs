@@ -11,7 +11,7 @@ namespace AltMetro.Tests
     /// <summary>
     /// Starts the app on the stand-in phone, with storage and pictures in a folder of its own.
     /// </summary>
-    public abstract class Phone
+    public abstract class Phone : IDisposable
     {
         protected Device Device;
 
@@ -20,6 +20,13 @@ namespace AltMetro.Tests
             string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "altmetro-" + Guid.NewGuid())).FullName;
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
             Directory.SetCurrentDirectory(folder);
+        }
+
+        /// <summary>Closes the app, so that no chart's timer outlives the test.</summary>
+        public void Dispose()
+        {
+            while (Device?.Top != null)
+                Device.Run("back");
         }
 
         protected void Start(string locale = "en-GB", string sensors = "")
