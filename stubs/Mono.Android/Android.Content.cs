@@ -93,11 +93,9 @@ namespace Android.Content
 
 		internal Type Component { get; }
 
-		internal ActivityFlags Flags { get; private set; }
-
+		/// <summary>The device has one task: the flags change nothing.</summary>
 		public Intent AddFlags(ActivityFlags flags)
 		{
-			Flags |= flags;
 			return this;
 		}
 	}
@@ -138,16 +136,7 @@ namespace Android.Content.PM
 
 		public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
 		{
-			if (packageName != App.PackageName)
-				throw new NameNotFoundException(packageName);
 			return App;
-		}
-
-		public class NameNotFoundException : Exception
-		{
-			public NameNotFoundException(string name) : base(name)
-			{
-			}
 		}
 	}
 }
