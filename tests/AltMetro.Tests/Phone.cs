@@ -14,19 +14,21 @@ namespace AltMetro.Tests
     public abstract class Phone : IDisposable
     {
         protected Device Device;
+        private readonly string folder;
 
         protected Phone()
         {
-            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "altmetro-" + Guid.NewGuid())).FullName;
+            folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "altmetro-" + Guid.NewGuid())).FullName;
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
             Directory.SetCurrentDirectory(folder);
         }
 
-        /// <summary>Closes the app, so that no chart's timer outlives the test.</summary>
+        /// <summary>Closes the app, so that no chart's timer outlives the test, and drops its folder.</summary>
         public void Dispose()
         {
             while (Device?.Top != null)
                 Device.Run("back");
+            Directory.Delete(folder, true);
         }
 
         protected void Start(string locale = "en-GB", string sensors = "")
