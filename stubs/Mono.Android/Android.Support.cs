@@ -3,7 +3,6 @@
 // adapter; NotifyDataSetChanged asks the adapter for each page's position.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Android.Content;
 using Android.OS;
 using Android.Views;
@@ -48,9 +47,9 @@ namespace Android.Support.V4.App
 	{
 		internal readonly Fragment Fragment;
 
-		internal FragmentView(Context context, string className) : base(context)
+		internal FragmentView(Context context, Fragment fragment) : base(context)
 		{
-			Fragment = (Fragment)Activator.CreateInstance(typeof(Fragment).Assembly.GetTypes().First(t => t.Name == className.Substring(className.LastIndexOf('.') + 1)));
+			Fragment = fragment;
 		}
 	}
 

@@ -122,16 +122,12 @@ namespace Android.Views
 
 		View Make(XElement element)
 		{
-			string name = element.Name.LocalName;
-			View view;
-			if (name == "fragment")
-				view = new Support.V4.App.FragmentView(context, (string)element.Attribute("class"));
-			else
-			{
-				// android.support.v4.view.ViewPager and Button alike: the stand-in type of that name.
-				Type type = typeof(View).Assembly.GetTypes().First(t => t.Name == name.Substring(name.LastIndexOf('.') + 1) && typeof(View).IsAssignableFrom(t));
-				view = (View)Activator.CreateInstance(type, context);
-			}
+			string name = element.Name.LocalName == "fragment" ? (string)element.Attribute("class") : element.Name.LocalName;
+			// Button, android.support.v4.view.ViewPager and a fragment's class alike: the stand-in
+			// type of that name.
+			Type type = typeof(View).Assembly.GetTypes().First(t => t.Name == name.Substring(name.LastIndexOf('.') + 1));
+			View view = typeof(View).IsAssignableFrom(type) ? (View)Activator.CreateInstance(type, context)
+				: new Support.V4.App.FragmentView(context, (Support.V4.App.Fragment)Activator.CreateInstance(type));
 			string id = (string)element.Attribute(android + "id");
 			if (id != null)
 				view.Id = context.Resources.GetIdentifier(id.Substring(id.IndexOf('/') + 1), "id", context.PackageName);
