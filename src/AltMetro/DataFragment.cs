@@ -167,18 +167,20 @@ namespace AltMetro
 				{
 					TxtActAltitude.Text = "";
 					TxtActUnits.Text = "";
-					// With no altitude available the altitude difference is cleared, which forces
-					// the slant distance below to 0.
+					// With no altitude available the altitude difference is cleared, so the slant
+					// distance below is the horizontal distance.
 					ModMain.dislivello = 0.0;
 				}
 				else
 				{
-					// The label turns to depth below zero and is never set back on this path, so
-					// it keeps saying depth after altitude goes positive until the view is
-					// inflated again.
+					// The label says depth below zero and altitude from zero up.
 					if (ModMain.myAltitude < 0.0)
 					{
 						LblActAltitude.Text = ModUtil.StringLoader("vDepth");
+					}
+					else
+					{
+						LblActAltitude.Text = ModUtil.StringLoader("vAltitude");
 					}
 					TxtActAltitude.Text = ModUtil.Unit_Convert(ModMain.myAltitude, "0");
 					TxtActUnits.Text = ModUtil.UnitDisplay(ModMain.MinitUnit);
@@ -187,10 +189,9 @@ namespace AltMetro
 			
 				ModMain.dist_reale = ModUtil.GeoDistance(ModMain.geoPointP, ModMain.geoPoint0);
 					
-				// A zero horizontal distance or a zero altitude difference sets the slant distance
-				// to 0 rather than to the other leg, so pure climbs and flat moves both show 0
-				// here.
-				if (ModMain.dist_reale == 0 || ModMain.dislivello == 0)
+				// Only a zero horizontal distance and a zero altitude difference together give 0;
+				// with one leg at 0 the hypotenuse below is the other leg.
+				if (ModMain.dist_reale == 0 && ModMain.dislivello == 0)
 				{
 					ModMain.ancDistance = 0.0;
 				}

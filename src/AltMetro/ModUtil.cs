@@ -279,12 +279,11 @@ namespace AltMetro
            
             return mdDistance;
         }
-        /// <summary>
-        /// Same formula as the LatLng overload, but without the early return for equal points.
-        /// Identical points can therefore give NaN here instead of 0.
-        /// </summary>
         public static double GeoDistance(PointLocation geo1, PointLocation geo2) // ok
         {
+            if (geo1.Latitude == geo2.Latitude && geo1.Longitude == geo2.Longitude) {
+                return 0;
+            }
             if (Double.IsNaN(ModMain.ragmed)|| ModMain.ragmed == 0) {
                     ModMain.ragmed = RagmedGPS(LoadPointLocation(geo1));
             }

@@ -26,7 +26,7 @@ namespace AltMetro.Tests
             // Every sample got its own height, the one of the second batch too.
             Assert.Equal(51, heights.Distinct().Count());
             Assert.DoesNotContain(0.0, heights);
-            Assert.Equal("2569f", Text(Resource.Id.txtDist));
+            Assert.Equal("2578f", Text(Resource.Id.txtDist));
             Assert.Matches(@"^\d+f$", Text(Resource.Id.txtDisl));
             Assert.Matches(@"^\d\.\d\d%$", Text(Resource.Id.txtPend));
             Assert.Equal("45.10000°|9.21000°", Text(Resource.Id.txtFine));
@@ -81,7 +81,7 @@ namespace AltMetro.Tests
             OpenRouteChart();
             Assert.Contains("BtnDouble (gone)", Run("show"));
             Run("tap BtnMFunit");
-            Assert.Equal("783m", Text(Resource.Id.txtDist));
+            Assert.Equal("786m", Text(Resource.Id.txtDist));
             Run("back", "back");
             Start();
             Assert.Equal("m", ModMain.MinitUnit);

@@ -29,8 +29,25 @@ namespace AltMetro.Tests
             Start();
             Run("gps 45.1 9.2", "gps 45.11 9.2");
             Assert.Equal("", Text(Resource.Id.TxtActAltitude));
-            Assert.Equal("0.00", Text(Resource.Id.TxtActDist));
+            // No altitude difference: the way from the start is the horizontal distance.
             Assert.NotEqual("0.00", Text(Resource.Id.TxtTotDist));
+            Assert.Equal(Text(Resource.Id.TxtTotDist), Text(Resource.Id.TxtActDist));
+        }
+
+        [Fact]
+        public void ClimbInPlaceIsTheWayFromTheStart()
+        {
+            Start();
+            Run("gps 40.011 9.2 50", "gps 40.011 9.2 60");
+            Assert.Equal("32.81", Text(Resource.Id.TxtActDist));
+        }
+
+        [Fact]
+        public void DepthLabelTurnsBackToAltitudeAboveZero()
+        {
+            Start();
+            Run("gps 44.5 8.9 120", "gps 44.506 8.908 -12", "gps 44.507 8.909 5");
+            Assert.Equal("Altitude", Text(Resource.Id.LblActAltitude));
         }
 
         [Fact]

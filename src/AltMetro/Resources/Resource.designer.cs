@@ -59,6 +59,7 @@ namespace AltMetro
 			public const int UnitMileG = 0x7f040021;
 			public const int UnitYardG = 0x7f040022;
 			public const int vAbs = 0x7f040023;
+			public const int vAltitude = 0x7f040027;
 			public const int vDepth = 0x7f040024;
 			public const int vRel = 0x7f040025;
 			public const int yard = 0x7f040026;
