@@ -764,9 +764,9 @@ namespace MelraRen
 										}
 										// nrPtT is the index after the last result, not a count.
 										// Starting at 10 with 5 results gives ElevationNrPoints
-										// 15, and MinitNumSonar also grows by 15.
+										// 15, and MinitNumSonar grows by the 5 results.
 										ModMain.ElevationNrPoints = nrPtT;
-										ModMain.MinitNumSonar = ModMain.MinitNumSonar + nrPtT;
+										ModMain.MinitNumSonar = ModMain.MinitNumSonar + nrPtT - ModMain.ElevationPointInd;
 										ModMain.ElevationsLoaded = true;
 								}
 								else {

@@ -88,6 +88,18 @@ namespace AltMetro.Tests
         }
 
         [Fact]
+        public void DailyElevationCountGrowsByTheHeightsFetched()
+        {
+            Start();
+            for (int i = 0; i <= 6; i++)
+                Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "map {0} {1}", 46 + i * 0.015, 7 + i * 0.015));
+            Run("tap BtnRoute");
+            Until(() => ModMain.ElevationNrPoints == 61);
+            // Two batches: 51 heights, then 11 from the last sample of the first on.
+            Assert.Equal(62, ModMain.MinitNumSonar);
+        }
+
+        [Fact]
         public void BackgroundToggles()
         {
             OpenRouteChart();
