@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Xunit;
 
@@ -13,7 +14,7 @@ namespace AltMetro.Tests
             Start(locale);
             Assert.Equal("MainActivity", Device.Top.GetType().Name);
             Assert.Equal(shown, Text(Resource.Id.UniTotDist));
-            Assert.True(new MelraRen.StorageHelper().FileExists(Path.Combine("GraphicAltimeter", "Settings")));
+            Assert.Single(Directory.GetFiles(Environment.GetEnvironmentVariable("XDG_DATA_HOME"), "Settings", SearchOption.AllDirectories));
 
             // Another language on the next start: the stored unit stays.
             Start(locale == "en-GB" ? "it-IT" : "en-GB");
