@@ -633,6 +633,7 @@ namespace AltMetro
             catch (System.Exception ex)
             {
                 string sss = ex.Message;
+                ModMain.ElevationsLoadKo = true;
             }
         }
 
@@ -667,7 +668,7 @@ namespace AltMetro
                     lon1 = ModMain.geopoints[j].Longitude * System.Math.PI / 180d;
 
                     // Haversine central angle A between the two leg ends, in radians. If the two
-                    // ends coincide, A is 0 and the divisions by Sin(A) below give NaN.
+                    // ends coincide, A is 0 and the weights below are 1 - B and B, giving that point.
                     A = 2d * System.Math.Asin(System.Math.Sqrt(System.Math.Pow(System.Math.Sin((la1 - lat1) / 2d), 2d) + System.Math.Cos(la1) * System.Math.Cos(lat1) * System.Math.Pow(System.Math.Sin((lo1 - lon1) / 2d), 2d)));
 
                     for (int k = 1; k <= ModMain.ElevationNrXpoint; k++)
@@ -677,8 +678,8 @@ namespace AltMetro
                         B = (double)k / (double)ModMain.ElevationNrXpoint;
                         // Spherical linear interpolation weights along the great circle. At B = 1,
                         // h1 is 0 and h2 is 1, which reproduces the leg's end point.
-                        double h1 = System.Math.Sin((1d - B) * A) / System.Math.Sin(A);
-                        double h2 = System.Math.Sin(B * A) / System.Math.Sin(A);
+                        double h1 = A == 0 ? 1d - B : System.Math.Sin((1d - B) * A) / System.Math.Sin(A);
+                        double h2 = A == 0 ? B : System.Math.Sin(B * A) / System.Math.Sin(A);
 
                         x = h1 * System.Math.Cos(la1) * System.Math.Cos(lo1) + h2 * System.Math.Cos(lat1) * System.Math.Cos(lon1);
                         y = h1 * System.Math.Cos(la1) * System.Math.Sin(lo1) + h2 * System.Math.Cos(lat1) * System.Math.Sin(lon1);

@@ -78,10 +78,10 @@ namespace AltMetro
 			}
 			else
 			{
-				myView1 = inflater.Inflate(Resource.Layout.viewfragment1, container, false);
-				LoadControls(frame, ref myView1);
+				myView2 = inflater.Inflate(Resource.Layout.viewfragment2, container, false);
+				LoadControls(frame, ref myView2);
 				LoadData(frame);
-				return myView1;
+				return myView2;
 			}
 		}
 
@@ -202,7 +202,7 @@ namespace AltMetro
 					ModMain.ancDistance = Math.Sqrt(Math.Pow(ModMain.dist_reale, 2) + Math.Pow(ModMain.dislivello, 2));
 				}
 				TxtActDist.Text = ModUtil.Unit_Convert(ModMain.ancDistance, "0.00");
-				UniActDist.Text = ModMain.MinitUnit;
+				UniActDist.Text = ModUtil.UnitDisplay(ModMain.MinitUnit);
 				TxtTotDist.Text = ModUtil.Unit_Convert(ModMain.totDistance, "0.00");
 				UniTotDist.Text = ModUtil.UnitDisplay(ModMain.MinitUnit);
 			}

@@ -258,8 +258,8 @@ namespace AltMetro
         const double MOD_pi = 3.14159265358979323846;
         /// <summary>
         /// Spherical law of cosines scaled by ModMain.ragmed. When the two points are very close,
-        /// the Acos argument can round to slightly above 1, which yields NaN. Identical points
-        /// return 0 before that can happen.
+        /// the Acos argument can round to slightly above 1, so it is held at 1. Identical points
+        /// return 0.
         /// </summary>
         public static double GeoDistance(LatLng geo1, LatLng geo2) // ok
         {
@@ -273,9 +273,9 @@ namespace AltMetro
                     ModMain.ragmed = RagmedGPS(geo1);
             }
                
-            double mdDistance = Math.Acos(Math.Sin(Deg2rad(geo1.Latitude)) * Math.Sin(Deg2rad(geo2.Latitude))
+            double mdDistance = Math.Acos(Math.Min(1d, Math.Sin(Deg2rad(geo1.Latitude)) * Math.Sin(Deg2rad(geo2.Latitude))
                         + Math.Cos(Deg2rad(geo1.Latitude)) * Math.Cos(Deg2rad(geo2.Latitude))
-                        * Math.Cos(Deg2rad(geo1.Longitude - geo2.Longitude))) * ModMain.ragmed;  // spesso nan
+                        * Math.Cos(Deg2rad(geo1.Longitude - geo2.Longitude)))) * ModMain.ragmed;
            
             return mdDistance;
         }
@@ -287,9 +287,9 @@ namespace AltMetro
             if (Double.IsNaN(ModMain.ragmed)|| ModMain.ragmed == 0) {
                     ModMain.ragmed = RagmedGPS(LoadPointLocation(geo1));
             }
-            double mdDistance = Math.Acos(Math.Sin(Deg2rad(geo1.Latitude)) * Math.Sin(Deg2rad(geo2.Latitude))
+            double mdDistance = Math.Acos(Math.Min(1d, Math.Sin(Deg2rad(geo1.Latitude)) * Math.Sin(Deg2rad(geo2.Latitude))
                         + Math.Cos(Deg2rad(geo1.Latitude)) * Math.Cos(Deg2rad(geo2.Latitude))
-                        * Math.Cos(Deg2rad(geo1.Longitude - geo2.Longitude))) * ModMain.ragmed;  // spesso nan
+                        * Math.Cos(Deg2rad(geo1.Longitude - geo2.Longitude)))) * ModMain.ragmed;
             return mdDistance;
         }
         public static double GeoAzimut(PointLocation geo1, PointLocation geo2)   // ok
@@ -693,8 +693,8 @@ namespace AltMetro
             return mpDistanza;
         }
         /// <summary>
-        /// mdDegree is in decimal degrees. The radian and gon branches still append a degree sign
-        /// to the result. A NaN input gives an empty string.
+        /// mdDegree is in decimal degrees. Only the decimal and sexagesimal branches append a
+        /// degree sign. A NaN input gives an empty string.
         /// </summary>
         public static string DegreeConvert(double mdDegree, string formato)   // ok
         {
@@ -709,18 +709,18 @@ namespace AltMetro
                 if (ModMain.MInitDegree.Substring(0, 1) == Android.App.Application.Context.GetString(Resource.String.radiant).Substring(0, 1))
                 {
                     am = (mdDegree * (Math.PI / 180)); //RAD
-                    result = am.ToString(formato) + "°";
+                    result = am.ToString(formato);
                 }
                 else if (ModMain.MInitDegree.Substring(0, 1) == Android.App.Application.Context.GetString(Resource.String.grado_g).Substring(0, 1))
                 {
                     // 400 gon equal 360°, so 90° gives 100 gon.
                     am = (mdDegree * (10d / 9d));//GON
-                    result = am.ToString(formato) + "°";
+                    result = am.ToString(formato);
                 }
                 else if (ModMain.MInitDegree.Substring(0, 1) == Android.App.Application.Context.GetString(Resource.String.gradominutisecondi).Substring(0, 1))
                 {                                                                                           // sessagimale
                     // ToIntero truncates toward zero, and the minutes and seconds are taken as
-                    // absolute values. For example, -12.5 gives -12° 30' 00.0".
+                    // absolute values. For example, -12.5 gives -12° 30' 00.0", and -0.5 -0° 30'.
                     gradi = ToIntero(mdDegree);
                     am = (Math.Abs(((mdDegree - gradi) * 60)));
                     minuti = ToIntero(am);
@@ -745,7 +745,7 @@ namespace AltMetro
                         }
                         minuti = 0;
                     }
-                    result = gradi.ToString() + "° ";
+                    result = (mdDegree < 0 && gradi == 0 ? "-" : "") + gradi.ToString() + "° ";
                     result = result + minuti.ToString() + "' ";
                     result = result + pdSecondi.ToString("00.0") + "\"";
                     result = result.PadLeft(14);
@@ -905,9 +905,7 @@ namespace AltMetro
             }
             else if (initValue < (15 * d1))
             {
-                // This sector returns a fixed literal instead of being built from the localized S
-                // and E letters like the others.
-                return ("SSE");
+                return (S + S + E);
             }
             else if (initValue < (17 * d1))
             {

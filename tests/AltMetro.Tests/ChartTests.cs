@@ -100,6 +100,15 @@ namespace AltMetro.Tests
         }
 
         [Fact]
+        public void RouteTouchedTwiceInOnePlaceStillCharts()
+        {
+            Start();
+            Run("map 45.1 9.2", "map 45.1 9.2", "map 45.12 9.25", "tap BtnRoute");
+            Until(() => Text(Resource.Id.lblFine) == "2");
+            Assert.Equal("45.12000°|9.25000°", Text(Resource.Id.txtFine));
+        }
+
+        [Fact]
         public void BackgroundToggles()
         {
             OpenRouteChart();

@@ -43,6 +43,16 @@ namespace AltMetro.Tests
         }
 
         [Fact]
+        public void FixesAHairApartKeepTheDistances()
+        {
+            Start();
+            Run("gps 40.011 9.2 50", "gps 40.011 9.2000001 60");
+            Assert.Equal("32.81", Text(Resource.Id.TxtActDist));
+            Run("gps 40.012 9.2 50");
+            Assert.Equal("365.01", Text(Resource.Id.TxtTotDist));
+        }
+
+        [Fact]
         public void DepthLabelTurnsBackToAltitudeAboveZero()
         {
             Start();

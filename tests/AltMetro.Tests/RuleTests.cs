@@ -17,8 +17,9 @@ namespace AltMetro.Tests
         [InlineData("s", -12.5, "-12° 30' 00.0\"", "sexagesimal")]
         [InlineData("s", 12.99999, "  13° 0' 00.0\"", "sexagesimal")]
         [InlineData("s", 0.99999, "   1° 0' 00.0\"", "sexagesimal")]
-        [InlineData("r", 180, "3.14°", "radians")]
-        [InlineData("g", 90, "100.00°", "gon")]
+        [InlineData("s", -0.5, " -0° 30' 00.0\"", "sexagesimal")]
+        [InlineData("r", 180, "3.14", "radians")]
+        [InlineData("g", 90, "100.00", "gon")]
         public void DegreesInEachUnit(string unit, double degrees, string shown, string name)
         {
             ModMain.MInitDegree = unit;
