@@ -55,9 +55,10 @@ namespace MelraRen
 								// File.OpenWrite does not truncate an existing file. The delete
 								// above stops a shorter new document from leaving the old file's
 								// tail behind it, which would make the XML invalid.
-								System.IO.Stream writer = System.IO.File.OpenWrite(filepath);
-								serializer.Serialize(writer, objectToSave);
-								writer.Close();
+								using (System.IO.Stream writer = System.IO.File.OpenWrite(filepath)) {
+										serializer.Serialize(writer, objectToSave);
+										writer.Close();
+								}
 								return (true);
 						} catch (Exception ex) {
 								// Any failure, including a type XmlSerializer cannot handle,
