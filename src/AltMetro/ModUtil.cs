@@ -244,18 +244,11 @@ namespace AltMetro
         public static double RagmedGPS(LatLng geopunto)   // ok
         {
             // WGS84 Ellipsoide
-            double a = 6378137.0;
-            double b = 6356752.314245;
-            double e2 = ((a * a) - (b * b)) / (a * a);
-            // Radius from b / (1 - e² sin² lat). At the equator this gives b = 6356752 m, and it
-            // grows toward the poles.
-            double ragmed = b / (1 - e2 * Math.Pow(Math.Sin(geopunto.Latitude * MOD_pi / 180), 2));
-            return ragmed;
+            double e2 = ((ModMain.ragmax * ModMain.ragmax) - (ModMain.ragmin * ModMain.ragmin)) / (ModMain.ragmax * ModMain.ragmax);
+            // Radius from b / (1 - e² sin² lat), b the polar radius. At the equator this gives
+            // b = 6356752 m, and it grows toward the poles.
+            return ModMain.ragmin / (1 - e2 * Math.Pow(Math.Sin(geopunto.Latitude * Math.PI / 180), 2));
         }
-        /// <summary>
-        /// Value of pi used by RagmedGPS; the other methods use Math.PI.
-        /// </summary>
-        const double MOD_pi = 3.14159265358979323846;
         /// <summary>
         /// Spherical law of cosines scaled by ModMain.ragmed. When the two points are very close,
         /// the Acos argument can round to slightly above 1, so it is held at 1. Identical points
