@@ -195,9 +195,8 @@ namespace AltMetro
                 PageLoad();
 
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-                string sss = ex.Message;
             }
         }
 
@@ -415,9 +414,8 @@ namespace AltMetro
                     }
                 }
             }
-            catch (System.Exception ex1)
+            catch (System.Exception)
             {
-                string ss = ex1.Message;
             }
         }
 
@@ -427,8 +425,6 @@ namespace AltMetro
             {
                 int step1 = 0;
                 int step2 = 0;
-                // The value of dim is computed but never read in this method.
-                int dim = System.Math.Min(ModMain.dimWidth, ModMain.dimHeight);
 
                 if (ModMain.trueChart)
                 {
@@ -464,9 +460,8 @@ namespace AltMetro
                     ModMain.fineChart = ModMain.num_punti;
                 }
             }
-            catch (System.Exception ex1)
+            catch (System.Exception)
             {
-                string ss = ex1.Message;
             }
         }
 
@@ -497,9 +492,8 @@ namespace AltMetro
                         ModMain.Points_chart[i] = ModMain.ElevationPointG[i];
                 }
             }
-            catch (System.Exception ex1)
+            catch (System.Exception)
             {
-                string ss = ex1.Message;
             }
         }
 
@@ -575,9 +569,8 @@ namespace AltMetro
                     }
                 }
             }
-            catch (System.Exception ex2)
+            catch (System.Exception)
             {
-                string ss = ex2.Message;
             }
         }
 
@@ -630,9 +623,8 @@ namespace AltMetro
                 // which is one index past the last filled slot of the sampled path.
                 GetGoogleElevations(0, (ModMain.ElevationPointG.GetUpperBound(0) - 1));
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-                string sss = ex.Message;
                 ModMain.ElevationsLoadKo = true;
             }
         }
@@ -649,7 +641,6 @@ namespace AltMetro
             double B = 0;
             double x = 0;
             double y = 0;
-            double z = 0;
 
             int ind = 0;
 
@@ -698,9 +689,8 @@ namespace AltMetro
                 }
                 return points;
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-                string sss = ex.Message;
                 return null;
             }
         }
@@ -749,9 +739,8 @@ namespace AltMetro
                     timerChart.Start();
                 }
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-                string s = ex.Message;
             }
         }
 
@@ -895,9 +884,8 @@ namespace AltMetro
                     }
                 }
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-                string sss = ex.Message;
             }
         }
 
@@ -913,9 +901,8 @@ namespace AltMetro
                     AltimeterChart.Dispose();
                 }
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-                string ss = ex.Message;
             }
         }
 
@@ -1040,9 +1027,8 @@ namespace AltMetro
                 txtDisl.Text = ModMain.totDislivello;
                 txtPend.Text = ModMain.pendenza;
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-                string s = ex.Message;
                 return false;
             }
             return true;

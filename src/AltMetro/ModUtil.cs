@@ -47,9 +47,8 @@ namespace AltMetro
                     ModMain.BritUnits = true;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string my = ex.Message;
             }
         }
         /// <summary>
@@ -118,7 +117,6 @@ namespace AltMetro
         /// </summary>
         public static string GetStringWithLen(string myfield, int len)
         {
-            string mystring = string.Empty;
             try
             {
                 if (myfield.Length >= len)
@@ -132,7 +130,7 @@ namespace AltMetro
             }
             catch (Exception)
             {
-                return mystring;
+                return string.Empty;
             }
         }
         /// <summary>
@@ -231,9 +229,8 @@ namespace AltMetro
                 }
                 return true;
             }
-            catch (Exception exs)
+            catch (Exception)
             {
-                string my = exs.Message;
                 return false;
             }
         }
@@ -582,9 +579,8 @@ namespace AltMetro
                 textNode.InnerText = msg;
                 bindingNode.AppendChild(textNode);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string my = ex.Message;
             }
         }
         /// <summary>
@@ -947,8 +943,7 @@ namespace AltMetro
         }
         public static LatLng LoadPointLocation(PointLocation loc)  // ok
         {
-            var result = new LatLng(loc.Latitude, loc.Longitude);
-            return result;
+            return new LatLng(loc.Latitude, loc.Longitude);
         }
         /// <summary>
         /// Returns true with nrfloat = 0 for blank text. Only digits, '.', ',' and a leading '-'
@@ -1008,9 +1003,8 @@ namespace AltMetro
                         nrfloat = Double.Parse(testo, bStyle, provider.NumberFormat);
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    string my = ex.Message;
                     try
                     {
                         if (smp == ",")
@@ -1024,9 +1018,8 @@ namespace AltMetro
                             nrfloat = Double.Parse(testo, bStyle, provider.NumberFormat);
                         }
                     }
-                    catch (Exception exs)
+                    catch (Exception)
                     {
-                        string mys = exs.Message;
                         return false;
                     }
                 }

@@ -112,7 +112,6 @@ namespace MelraRen
 						// Data is reset first, so after a missing file or a failed read it holds
 						// the default value and never an object from an earlier call.
 						Data = default(T);
-						bool FindXbl = false;
 						// filedir and filename are joined under LocalApplicationData, as in
 						// SaveFileObject. For example, "Routes" and "r.xml" give
 						// LocalApplicationData/Routes/r.xml.
@@ -121,17 +120,14 @@ namespace MelraRen
 						if (System.IO.File.Exists(fileToLoad)) {
 								XmlSerializer reader = new XmlSerializer(typeof(T));
 								Stream readerfile = new FileStream(fileToLoad, FileMode.Open, FileAccess.Read, FileShare.Read);
-								FindXbl = true;
 
 								try {
 										Data = (T)reader.Deserialize(readerfile);
 										readerfile.Close();
 										return (true);
 								} catch (Exception ex) {
-										if (FindXbl) {
-												StreamToString(readerfile);
-												readerfile.Close();
-										}
+										StreamToString(readerfile);
+										readerfile.Close();
 										ErrStorage = ex.Message;
 										return (false);
 								}
@@ -269,8 +265,7 @@ namespace MelraRen
 								StringWriter writer = new StringWriter();
 								serializer.Serialize(writer, myClass);
 								return writer.ToString();
-						} catch (Exception ex) {
-								string errorMessage = ex.Message;
+						} catch (Exception) {
 								return null;
 						}
 				}
@@ -707,13 +702,9 @@ namespace MelraRen
 								ReadStreamBack(reader);
 								reader.Close();
 								result.Close();
-						} catch (WebException ex) {
-								String message = ex.Message;
-
+						} catch (WebException) {
 								ModMain.ElevationsLoadKo = true;
-						} catch (Exception ex) {
-								String message = ex.Message;
-
+						} catch (Exception) {
 								ModMain.ElevationsLoadKo = true;
 						}
 				}
@@ -838,9 +829,7 @@ namespace MelraRen
 								ReadStreamBack(reader);
 								reader.Close();
 								result.Close();
-						} catch (WebException ex) {
-								String message = ex.Message;
-
+						} catch (WebException) {
 								ModMain.ElevtPointLoadKo = true;
 								// A failed request clears markerAltitude, so the next result is
 								// treated as a plain point lookup.
@@ -848,9 +837,7 @@ namespace MelraRen
 										ModMain.markerAltitude = false;
 
 								}
-						} catch (Exception ex) {
-								String message = ex.Message;
-
+						} catch (Exception) {
 								ModMain.ElevtPointLoadKo = true;
 								if (ModMain.markerAltitude) {
 										ModMain.markerAltitude = false;
