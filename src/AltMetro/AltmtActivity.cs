@@ -442,7 +442,7 @@ namespace AltMetro
                     else
                     {
                         step2 = 100;
-                        step1 = (int)System.Math.Floor((double)ModMain.numPointn / (double)step2);
+                        step1 = ModMain.numPointn / step2;
                         ModMain.num_punti = step2;
                         ModMain.geo_punto = new PointLocation[step2 + 1];
                         for (int i = 0; i <= step2; i++)
@@ -593,7 +593,7 @@ namespace AltMetro
                 if ((ModUtil.GeoDistance(ModMain.geopunto1, ModMain.geopunto2) / (ModMain.numPoints - 1)) <= 200)
                     ModMain.ElevationNrXpoint = 5;
                 else if (ModMain.num_punti > 6)
-                    ModMain.ElevationNrXpoint = 5 + System.Convert.ToInt32(20 / (ModMain.numPoints - 1));
+                    ModMain.ElevationNrXpoint = 5 + 20 / (ModMain.numPoints - 1);
                 else
                     ModMain.ElevationNrXpoint = 10;
 
@@ -666,7 +666,7 @@ namespace AltMetro
                     {
                         // B runs from 1/n to 1, so each leg adds its end point but never its start
                         // point. The start of the first leg is point 0, set above.
-                        B = (double)k / (double)ModMain.ElevationNrXpoint;
+                        B = (double)k / ModMain.ElevationNrXpoint;
                         // Spherical linear interpolation weights along the great circle. At B = 1,
                         // h1 is 0 and h2 is 1, which reproduces the leg's end point.
                         double h1 = A == 0 ? 1d - B : System.Math.Sin((1d - B) * A) / System.Math.Sin(A);
@@ -721,7 +721,7 @@ namespace AltMetro
                     endPoints = endPoint;
                     // Number of extra 50-point blocks the timer still has to request. Example: 160
                     // points give 3 more blocks after the first, at offsets 50, 100 and 150.
-                    frzPoints = System.Convert.ToInt32(System.Math.Floor((double)cntPunti / 50d));
+                    frzPoints = cntPunti / 50;
                     finPoints = iniPoint + 50;
                     if (finPoints > endPoints) finPoints = endPoints;
 
@@ -782,11 +782,11 @@ namespace AltMetro
                     {
                         // Integer division turns a point index into a leg number. Example:
                         // inizChart 15 with 5 samples per leg shows 3.
-                        numberStep = System.Convert.ToInt32(ModMain.inizChart / ModMain.ElevationNrXpoint);
+                        numberStep = ModMain.inizChart / ModMain.ElevationNrXpoint;
                         lblIniz.Text = numberStep.ToString();
                     }
 
-                    numberStep = System.Convert.ToInt32(ModMain.fineChart / ModMain.ElevationNrXpoint);
+                    numberStep = ModMain.fineChart / ModMain.ElevationNrXpoint;
                     lblFine.Text = numberStep.ToString();
                 }
                 ModMain.ElevatnPoint = ModMain.geoPointP.Altitude;
