@@ -1036,14 +1036,14 @@ namespace AltMetro
 
         private void SetChartAttributes()
         {
-            int cnt1 = System.Math.Min(ModMain.dimWidth, ModMain.dimHeight);
+            int dim = System.Math.Min(ModMain.dimWidth, ModMain.dimHeight);
 
             myAttributes = new ChartAttrClass()
             {
                 InizChart = ModMain.inizChart,
                 FineChart = ModMain.fineChart,
-                XdimChart = cnt1,
-                YdimChart = cnt1,
+                XdimChart = dim,
+                YdimChart = dim,
                 Valstep = valstep,
                 Elvunit = elvunit,
                 PointChart = ModMain.ElevationPointG,

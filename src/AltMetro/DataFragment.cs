@@ -415,10 +415,10 @@ namespace AltMetro
 		{
 			// refresh all fragments when data set changed
 
-			DataFragment mydata = (DataFragment)@object;
-			if (mydata != null)
+			DataFragment fragment = (DataFragment)@object;
+			if (fragment != null)
 			{
-				mydata.Update();
+				fragment.Update();
 			}
 
 			return base.GetItemPosition(@object);

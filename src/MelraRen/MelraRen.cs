@@ -615,7 +615,7 @@ namespace MelraRen
 				public string error_msg;
 
 				public string googleKey = "&key=YOUR_GOOGLE_API_KEY";
-				public string weatherRq = "https://maps.googleapis.com/maps/api/elevation/xml?";
+				public string elevationRq = "https://maps.googleapis.com/maps/api/elevation/xml?";
 				public MultiElevations()
 				{
 						// Constructing an instance resets the shared load flags. Create it before
@@ -628,12 +628,9 @@ namespace MelraRen
 
 				public void getPartOfElevations(PointLocation[] geopunto, int iniPoint, int endPoint)
 				{
-						string sLat = null;
 						int ind = 0;
-						string longName1 = string.Empty;
-						string longName2 = string.Empty;
 						string locations = string.Empty;
-						string weatherRqt = string.Empty;
+						string elevationRqt = string.Empty;
 
 						ind = iniPoint;
 						// The range includes both ends and stops early at the first null entry. An
@@ -644,23 +641,21 @@ namespace MelraRen
 								if (geopunto[ind] == null)
 										break;
 
-								sLat = geopunto[ind].Latitude.ToString("0.000000");
-								string slng = geopunto[ind].Longitude.ToString("0.000000");
 								// The fixed six-decimal format plus the comma replacement keeps
 								// the query valid in cultures with a decimal comma, so "45,100000"
 								// becomes "45.100000".
-								longName1 = sLat.Replace(",", ".");
-								longName2 = slng.Replace(",", ".");
+								string sLat = geopunto[ind].Latitude.ToString("0.000000").Replace(",", ".");
+								string sLng = geopunto[ind].Longitude.ToString("0.000000").Replace(",", ".");
 
 								if (!string.IsNullOrEmpty(locations.Trim())) {
 										locations += "|";
 								}
-								locations = locations + longName1 + "," + longName2;
+								locations = locations + sLat + "," + sLng;
 								ind = ind + 1;
 						}
 
-						weatherRqt = weatherRq + "locations=" + locations + googleKey;
-						getWebElevation(weatherRqt);
+						elevationRqt = elevationRq + "locations=" + locations + googleKey;
+						getWebElevation(elevationRqt);
 				}
 
 				public void getPathElevations(PointLocation geopunto1, PointLocation geopunto2, int points)
@@ -670,8 +665,7 @@ namespace MelraRen
 						string sLat2 = string.Empty;
 						string sLng2 = string.Empty;
 
-						string pathdir = string.Empty;
-						string weatherRqt = string.Empty;
+						string elevationRqt = string.Empty;
 
 						// Asks the service for "points" samples along the path between the two
 						// locations. Coordinates are formatted as in getPartOfElevations.
@@ -681,11 +675,11 @@ namespace MelraRen
 						sLng2 = geopunto2.Longitude.ToString("0.000000").Replace(",", ".");
 
 						//----------result strinf elevation------------
-						weatherRqt = weatherRq + "path=" + sLat1 + "," + sLng1 + "|" + sLat2 + "," + sLng2 + "&samples=" + points.ToString()
+						elevationRqt = elevationRq + "path=" + sLat1 + "," + sLng1 + "|" + sLat2 + "," + sLng2 + "&samples=" + points.ToString()
 						+ googleKey;
 
 
-						getWebElevation(weatherRqt);
+						getWebElevation(elevationRqt);
 				}
 
 
@@ -792,7 +786,7 @@ namespace MelraRen
 				public bool MarkerPosition = false;
 
 				public string googleKey = "&key=YOUR_GOOGLE_API_KEY";
-				public string weatherRq = "https://maps.googleapis.com/maps/api/elevation/xml?locations=";
+				public string elevationRq = "https://maps.googleapis.com/maps/api/elevation/xml?locations=";
 				public SingleElevation()
 				{
 						ModMain.ElevtPointLoaded = false;
@@ -810,15 +804,15 @@ namespace MelraRen
 						string sLat = string.Empty;
 						string sLng = string.Empty;
 
-						string weatherRqt = string.Empty;
+						string elevationRqt = string.Empty;
 
 
 						sLat = xLat.Replace(",", ".");
 						sLng = xLng.Replace(",", ".");
 
-						weatherRqt = weatherRq + sLat + "," + sLng + googleKey;
+						elevationRqt = elevationRq + sLat + "," + sLng + googleKey;
 
-						getWebElevation(weatherRqt);
+						getWebElevation(elevationRqt);
 				}
 
 				public async void getWebElevation(string weburl)
@@ -922,7 +916,7 @@ namespace MelraRen
 
 				public void GetNorthMagnetic()
 				{
-						string weatherRqt = null;
+						string declinationRqt = null;
 						// Coordinates come from ModMain.geoPointP at four decimals, with commas
 						// turned into dots as for elevations.
 						string xlat = ModMain.geoPointP.Latitude.ToString("0.0000");
@@ -937,9 +931,9 @@ namespace MelraRen
 						// Today's date, with month and day padded to two digits.
 						StringDt = "&startYear=" + DateTime.Now.Year.ToString() + "&startMonth=" + DateTime.Now.Month.ToString("00")
 								+ "&startDay=" + DateTime.Now.Day.ToString("00");
-						weatherRqt = stringRq + StringLc + StringDt + StringFm;
+						declinationRqt = stringRq + StringLc + StringDt + StringFm;
 
-						GetWebNorth(weatherRqt);
+						GetWebNorth(declinationRqt);
 				}
 
 				/// <summary>
