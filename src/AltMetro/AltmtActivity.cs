@@ -583,7 +583,6 @@ namespace AltMetro
 
         private void GetElevationPoints()
         {
-            int a = 0;
             try
             {
                 // Picks the samples per leg from the straight distance between the last two route
@@ -604,8 +603,7 @@ namespace AltMetro
                 ModMain.ElevationPointG = new PointLocation[ModMain.ElevationPointNum];
                 ModMain.ElevationElvnum = new double[ModMain.ElevationPointNum];
 
-                a = 0;
-                for (; a < ModMain.ElevationPointNum; a++) // refresh list values
+                for (int a = 0; a < ModMain.ElevationPointNum; a++) // refresh list values
                 {
                     ModMain.ElevationElvnum[a] = 0;
                     ModMain.ElevationPointG[a] = null;

@@ -628,11 +628,10 @@ namespace MelraRen
 
 				public void getPartOfElevations(PointLocation[] geopunto, int iniPoint, int endPoint)
 				{
-						int ind = 0;
+						int ind = iniPoint;
 						string locations = string.Empty;
 						string elevationRqt = string.Empty;
 
-						ind = iniPoint;
 						// The range includes both ends and stops early at the first null entry. An
 						// index past the array's end throws here, outside any try. For example,
 						// points at (45.1, 9.2) and (45.3, 9.4) give
