@@ -238,7 +238,7 @@ namespace AltMetro
         {
             return "";
         }
-        public static double RagmedGPS(LatLng geopunto)   // ok
+        public static double RagmedGPS(LatLng geopunto)
         {
             // WGS84 Ellipsoide
             double e2 = ((ModMain.ragmax * ModMain.ragmax) - (ModMain.ragmin * ModMain.ragmin)) / (ModMain.ragmax * ModMain.ragmax);
@@ -251,7 +251,7 @@ namespace AltMetro
         /// the Acos argument can round to slightly above 1, so it is held at 1. Identical points
         /// return 0.
         /// </summary>
-        public static double GeoDistance(LatLng geo1, LatLng geo2) // ok
+        public static double GeoDistance(LatLng geo1, LatLng geo2)
         {
             if (geo1.Latitude == geo2.Latitude && geo1.Longitude == geo2.Longitude) {
                 return 0;
@@ -269,7 +269,7 @@ namespace AltMetro
            
             return mdDistance;
         }
-        public static double GeoDistance(PointLocation geo1, PointLocation geo2) // ok
+        public static double GeoDistance(PointLocation geo1, PointLocation geo2)
         {
             if (geo1.Latitude == geo2.Latitude && geo1.Longitude == geo2.Longitude) {
                 return 0;
@@ -282,7 +282,7 @@ namespace AltMetro
                         * Math.Cos(Deg2rad(geo1.Longitude - geo2.Longitude)))) * ModMain.ragmed;
             return mdDistance;
         }
-        public static double GeoAzimut(PointLocation geo1, PointLocation geo2)   // ok
+        public static double GeoAzimut(PointLocation geo1, PointLocation geo2)
         {
             var mygeo1 = new LatLng(geo1.Latitude, geo1.Longitude);
             var mygeo2 = new LatLng(geo2.Latitude, geo2.Longitude);
@@ -293,7 +293,7 @@ namespace AltMetro
         /// both longitudes shifts them by the same amount, so it cancels in the difference. It only
         /// affects the equality and ordering tests that come after.
         /// </summary>
-        public static double GeoAzimut(LatLng geo1, LatLng geo2)   // ok
+        public static double GeoAzimut(LatLng geo1, LatLng geo2)
         {
             double result = 0;
             double mdRumb = 0;
@@ -589,7 +589,7 @@ namespace AltMetro
         /// share a first letter, the earlier branch wins. If no unit matches, or the input is NaN,
         /// the result is 0.
         /// </summary>
-        public static string Speed_Convert(double SpeedValue, string formato)  // ok
+        public static string Speed_Convert(double SpeedValue, string formato)
         {
             double mpSpeed = 0;
             if (!Double.IsNaN(SpeedValue))
@@ -620,7 +620,7 @@ namespace AltMetro
         /// mdDistance is in metres. The result is the number formatted with formato. When no unit
         /// letter matches, metres are returned unchanged. A NaN input gives 0.
         /// </summary>
-        public static string Unit_Convert(double mdDistance, string formato)  // ok  
+        public static string Unit_Convert(double mdDistance, string formato)
         {
             double mpDistanza = 0;
             if (!Double.IsNaN(mdDistance))
@@ -652,7 +652,7 @@ namespace AltMetro
         /// Applies the same metre-to-display-unit division as Unit_Convert, but returns the double
         /// instead of a string.
         /// </summary>
-        public static double UnitUnConvert(double mdDistance)  // usata
+        public static double UnitUnConvert(double mdDistance)
         {
             double mpDistanza = 0;
 
@@ -685,7 +685,7 @@ namespace AltMetro
         /// mdDegree is in decimal degrees. Only the decimal and sexagesimal branches append a
         /// degree sign. A NaN input gives an empty string.
         /// </summary>
-        public static string DegreeConvert(double mdDegree, string formato)   // ok
+        public static string DegreeConvert(double mdDegree, string formato)
         {
             int gradi = 0;
             int minuti = 0;
@@ -787,7 +787,7 @@ namespace AltMetro
         /// Maps a stored unit letter back to the full localized name. Unknown letters fall back to
         /// metres.
         /// </summary>
-        public static string UnitDisplay(string initValue)    // ok scrivono parameters al load
+        public static string UnitDisplay(string initValue)    // scrivono parameters al load
         {
             if (initValue == Android.App.Application.Context.GetString(Resource.String.metro).Substring(0, 1))
             {
@@ -809,7 +809,7 @@ namespace AltMetro
                 return Android.App.Application.Context.GetString(Resource.String.metro);
             }
         }
-        public static string SpeedDisplay(string initValue)  // ok
+        public static string SpeedDisplay(string initValue)
         {
             if (initValue == Android.App.Application.Context.GetString(Resource.String.knots).Substring(0, 1))
             {
@@ -829,7 +829,7 @@ namespace AltMetro
                 return Android.App.Application.Context.GetString(Resource.String.mpsec);
             }
         }
-        public static string DegrDisplay(string initValue) // ok
+        public static string DegrDisplay(string initValue)
         {
             if (initValue == Android.App.Application.Context.GetString(Resource.String.degmminsec_start).Substring(0, 1))
             {
@@ -855,7 +855,7 @@ namespace AltMetro
         /// 7π/16 and 9π/16 and returns E. Values of 31π/16 and above, and values below π/16, both
         /// return N. Letters are the first letter of each localized direction name, upper-cased.
         /// </summary>
-        public static string WindDisplay(double initValue)   // ok
+        public static string WindDisplay(double initValue)
         {
             string E = Android.App.Application.Context.GetString(Resource.String.Est).Substring(0, 1).ToUpper();
             string N = Android.App.Application.Context.GetString(Resource.String.Nord).Substring(0, 1).ToUpper();
@@ -932,7 +932,7 @@ namespace AltMetro
             return (N);
         }
 
-        public static PointLocation LoadLocation(Location loc)  // ok
+        public static PointLocation LoadLocation(Location loc)
         {
             return new PointLocation
             {
@@ -941,7 +941,7 @@ namespace AltMetro
                 Altitude = loc.Altitude
             };
         }
-        public static LatLng LoadPointLocation(PointLocation loc)  // ok
+        public static LatLng LoadPointLocation(PointLocation loc)
         {
             return new LatLng(loc.Latitude, loc.Longitude);
         }
@@ -951,7 +951,7 @@ namespace AltMetro
         /// seen as the decimal point (en-GB for '.', it-IT for ','). If that parse fails, the other
         /// culture is tried. For example, "1,5" gives 1.5. Null text throws.
         /// </summary>
-        public static bool Enumerico(string testo, ref double nrfloat)   // ok
+        public static bool Enumerico(string testo, ref double nrfloat)
         {               // uscita nrfloat in formato impostazsione cultura ... ad esempio italiano con punto della dec usa la virgola
             NumberStyles bStyle;
             bool puntodecimale = false;
@@ -1031,12 +1031,12 @@ namespace AltMetro
             }
             return true;
         }
-        public static double Deg2rad(double deg)   // ok
+        public static double Deg2rad(double deg)
         {
             deg = deg * (Math.PI / 180); //RAD
             return deg;
         }
-        public static double Rad2deg(double rad)   // ok
+        public static double Rad2deg(double rad)
         {
             rad = rad / (Math.PI / 180);
             return rad;
@@ -1046,7 +1046,7 @@ namespace AltMetro
         /// even, so any step away from zero is undone. For example, 2.7 rounds to 3 and is
         /// corrected to 2, and -2.7 becomes -2.
         /// </summary>
-        public static int ToIntero(double num)   // ok
+        public static int ToIntero(double num)
         {
             int comodo;
             comodo = Convert.ToInt32(num);
